@@ -1,0 +1,27 @@
+/*
+ * Caps the frame rate at 60 and widens the main orthographic camera so at least targetWidth world
+ * units fit across.
+ */
+using UnityEngine;
+
+public class CameraSizeManager : MonoBehaviour
+{
+    [SerializeField] float targetWidth = 4f;
+
+    Camera camera;
+    // Start is called before the first frame update
+    void Start()
+    {
+        Application.targetFrameRate = 60;
+
+        camera = Camera.main;
+
+        // Visible width in world units. For example, size 5 with aspect 0.3 gives 3, which is
+        // below 4, so the size becomes 4/3 * 5 ≈ 6.67 and the width becomes 4.
+        float unitsPerPixelWidth = (camera.orthographicSize * 2) * camera.aspect;
+
+        if (unitsPerPixelWidth < targetWidth)
+            camera.orthographicSize = (targetWidth / unitsPerPixelWidth) * camera.orthographicSize;
+
+    }
+}

@@ -1,0 +1,9 @@
+/*
+ * Declares a class with no members or behaviour.
+ */
+using UnityEngine;
+using Newtonsoft.Json;
+
+public class GAAdMobIntegration
+{
+}

@@ -1,0 +1,11 @@
+using System;
+
+[Serializable]
+public class MassageResult
+{
+    public string text;
+
+    public string title;
+
+    public long date;
+}

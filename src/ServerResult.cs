@@ -1,0 +1,6 @@
+public class ServerResult<T>
+{
+    public bool success;
+    public string message;
+    public T data;
+}
