@@ -10,7 +10,6 @@ using Nakama.TinyJson;
 using RTLTMPro;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Random = System.Random;
@@ -391,6 +390,14 @@ public class MultiplayerManager : MonoBehaviour
                     }
                     break;
 
+                }
+
+                case OpCode.LobyUpdate:
+                {
+                    var a = Encoding.UTF8.GetString(obj.State);
+                    print(a);
+                    OnLobbyDataRecive?.Invoke(JsonUtility.FromJson<LobbyData>(a));
+                    break;
                 }
 
                 default:

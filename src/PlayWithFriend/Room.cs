@@ -52,9 +52,19 @@ namespace PlayWithFriend
 
 
 
-        public void OnLobbyDataRecive(MultiplayerManager.LobbyData data)
+        public void OnLobbyDataRecive(LobbyData data)
         {
-
+            for (int i = 0; i < players.Count; i++)
+            {
+                if (i < data.presences_names.Length)
+                {
+                    players[i].init(new RoomMembers() { userName = data.presences_names[i], ringId = 1, middleId = 1 }, i);
+                }
+                else
+                {
+                    players[i].RemoveThisPlayer();
+                }
+            }
         }
         private void OnDisable()
         {

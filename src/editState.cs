@@ -1,0 +1,5 @@
+public enum editState
+{
+    viewPhase,
+    incputPhase
+}
