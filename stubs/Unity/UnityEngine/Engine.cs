@@ -277,6 +277,7 @@ namespace UnityEngine
         internal static void Step(float delta)
         {
             Install();
+            FlushDestroy();
             if (pendingLoad is int idx) { pendingLoad = null; LoadNow(idx); }
             frame++;
             dt = delta;
