@@ -245,7 +245,7 @@ public static class Commands
         object obj = null;
         var go = Find(target);
         if (go) obj = go.GetComponents<Component>().FirstOrDefault(c => c && c.GetType().Name == type);
-        else obj = Assets.All().FirstOrDefault(a => a.name == target && a.GetType().Name == type);
+        else obj = GameAssets.All().FirstOrDefault(a => a.name == target && a.GetType().Name == type);
         if (obj == null) return "not found: " + target + " " + type;
         var m = obj.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
         if (m == null) return "no method " + member;

@@ -10,7 +10,7 @@ public static class Scenes
 {
     public static void RegisterAll()
     {
-        Assets.Reset();
+        GameAssets.Reset();
         EngineHost.RegisterScene(0, "Loading", LoadingScene.Build);
         EngineHost.RegisterScene(1, "MainMenu", MainMenuScene.Build);
         EngineHost.RegisterScene(2, "GameScene", GameScene.Build);

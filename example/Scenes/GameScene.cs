@@ -38,7 +38,7 @@ public static class GameScene
 
     public static void Build()
     {
-        var colors = Assets.Colors;
+        var colors = GameAssets.Colors;
 
         var camera = B.Add<Camera>("Main Camera");
         camera.gameObject.tag = "MainCamera";
@@ -197,7 +197,7 @@ public static class GameScene
         }
         B.Set(onBoarding, "panelParent", levelPanel);
         B.Set(onBoarding, "levels", levels);
-        B.Set(onBoarding, "datas", new List<CustomDataSO>(Assets.TutorialBoards));
+        B.Set(onBoarding, "datas", new List<CustomDataSO>(GameAssets.TutorialBoards));
 
         // ---- game over
         var gameOver = B.Add<GameOver>("GameOver", canvas);
@@ -223,7 +223,7 @@ public static class GameScene
         B.Set(template, "nameText", B.Text("Text", template.transform));
         B.Button("Close", customPanel.transform, () => customPanel.SetActive(false), "X");
         B.Set(custom, "password", CustomDataPassword);
-        B.Set(custom, "customDatas", new List<CustomDataSO>(Assets.CustomBoards));
+        B.Set(custom, "customDatas", new List<CustomDataSO>(GameAssets.CustomBoards));
         B.Set(custom, "customDataButton", template);
         B.Set(custom, "passwordInput", password);
         B.Set(custom, "panel", customPanel);

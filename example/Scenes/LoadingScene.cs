@@ -11,11 +11,11 @@ public static class LoadingScene
     public static void Build()
     {
         var server = B.Add<ServerObjects>("ServerObjects").transform;
-        B.Add<NakamaManager>("Nakama", server).connectionData = Assets.Local;
+        B.Add<NakamaManager>("Nakama", server).connectionData = GameAssets.Local;
         var multiplayer = B.Add<MultiplayerManager>("Multiplayer", server);
-        multiplayer.playerData = Assets.PlayerData;
-        multiplayer.inventory = Assets.Inventory;
-        multiplayer.skins = Assets.Skins;
+        multiplayer.playerData = GameAssets.PlayerData;
+        multiplayer.inventory = GameAssets.Inventory;
+        multiplayer.skins = GameAssets.Skins;
         B.Add<ErrorHandler>("ErrorHandler", server);
 
         // The popup prefab: a template under an inactive holder, cloned by CustomPopUpManager.
@@ -43,6 +43,7 @@ public static class LoadingScene
         {
             var source = B.Add<AudioSource>(track, music.transform);
             source.clip = B.Clip(track.ToLower() + "Music");
+            source.loop = true;
             tracks.Add(source);
         }
         B.Set(music, "audios", tracks);
@@ -69,11 +70,11 @@ public static class LoadingScene
         var dev = B.Obj("Dev", canvas).transform;
         var select = dev.gameObject.AddComponent<SelectCustomServerConnection>();
         var serverName = B.Add<Text>("Server", dev);
-        serverName.text = Assets.Local.name;
-        B.Set(select, "connections", new List<NakamaConnectionData> { Assets.Local, Assets.Local7351 });
+        serverName.text = GameAssets.Local.name;
+        B.Set(select, "connections", new List<NakamaConnectionData> { GameAssets.Local, GameAssets.Local7351 });
         B.Set(select, "nameText", serverName);
-        B.Button("Server0", dev, () => select.ApplyNewConnection(0), Assets.Local.name);
-        B.Button("Server1", dev, () => select.ApplyNewConnection(1), Assets.Local7351.name);
+        B.Button("Server0", dev, () => select.ApplyNewConnection(0), GameAssets.Local.name);
+        B.Button("Server1", dev, () => select.ApplyNewConnection(1), GameAssets.Local7351.name);
         var custom = dev.gameObject.AddComponent<CustomConnect>();
         B.Set(custom, "field", B.Input("CustomId", dev));
         B.Button("Connect", dev, custom.Connect, "Connect");

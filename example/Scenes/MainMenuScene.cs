@@ -160,7 +160,7 @@ public static class MainMenuScene
             B.Set(player, "avatar", avatar);
             B.Set(player, "ring", B.Image("Ring", avatar.transform));
             B.Set(player, "middle", B.Image("Middle", avatar.transform));
-            B.Set(player, "colors", Assets.Colors);
+            B.Set(player, "colors", GameAssets.Colors);
             var name = Rtl("Name", player.transform);
             name.gameObject.SetActive(false);
             B.Set(player, "userName", name);

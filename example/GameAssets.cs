@@ -6,7 +6,7 @@ using LanlaVex;
 using Nakama.Helpers;
 using UnityEngine;
 
-public static class Assets
+public static class GameAssets
 {
     static Colors colors;
     static Skins skins;
@@ -44,13 +44,14 @@ public static class Assets
     public static NakamaConnectionData Local7351 => local7351 ? local7351 : local7351 = Connection("Local-7351", 7351);
 
     // CustomDataManager's boards: seat 0 one move from winning (for two seats as the offline menu starts, for seats 0
-    // and 2 as an online 1v1 seats them, for four seats), and a capture.
+    // and 2 as an online 1v1 seats them, for four seats), a capture, and a robot's choice of a capture.
     public static List<CustomDataSO> CustomBoards => customBoards ??= new List<CustomDataSO>
     {
         Board("Win next move", 0, new[] { 1 }, Seat(0, 40, 42, 43, 44), Seat(0), Seat(null), Seat(null)),
         Board("Win next move 1v1", 0, new[] { 1 }, Seat(0, 40, 42, 43, 44), Seat(null), Seat(0), Seat(null)),
         Board("Win next move 4p", 0, new[] { 1 }, Seat(0, 40, 42, 43, 44), Seat(-1), Seat(-1), Seat(-1)),
         Board("Capture", 0, new[] { 3 }, Seat(0, 5, 0, 0, 0), Seat(0, 8, 0, 0, 0), Seat(null), Seat(null)),
+        Board("Robot capture", 1, new[] { 3 }, Seat(0, 8, 0, 0, 0), Seat(-1, 5, 20, 0, 0), Seat(null), Seat(null)),
     };
 
     // OnBoarding's boards, one per tutorial level: leave home on a six, capture, enter the home lane.
