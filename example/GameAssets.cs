@@ -12,13 +12,13 @@ public static class GameAssets
     static Skins skins;
     static PlayerData playerData;
     static Inventory inventory;
-    static NakamaConnectionData local, local7351;
+    static NakamaConnectionData local, second;
     static List<CustomDataSO> customBoards, tutorialBoards;
     static Transform prefabs;
 
     public static void Reset()
     {
-        colors = null; skins = null; playerData = null; inventory = null; local = null; local7351 = null;
+        colors = null; skins = null; playerData = null; inventory = null; local = null; second = null;
         customBoards = null; tutorialBoards = null; prefabs = null;
     }
 
@@ -41,7 +41,8 @@ public static class GameAssets
     public static Inventory Inventory => inventory ? inventory : inventory = Build.Asset<Inventory>("Inventory");
     public static NakamaConnectionData Local => local ? local : local = Connection("Local",
         int.TryParse(Environment.GetEnvironmentVariable("NAKAMA_PORT"), out var p) ? p : 7350);
-    public static NakamaConnectionData Local7351 => local7351 ? local7351 : local7351 = Connection("Local-7351", 7351);
+    public static NakamaConnectionData Second => second ? second : second = Connection("Second",
+        int.TryParse(Environment.GetEnvironmentVariable("NAKAMA_PORT_2"), out var p) ? p : 7351);
 
     // CustomDataManager's boards: seat 0 one move from winning (for two seats as the offline menu starts, for seats 0
     // and 2 as an online 1v1 seats them, for four seats), a capture, and a robot's choice of a capture.
@@ -65,7 +66,7 @@ public static class GameAssets
     // Every asset by name, for the host's `call` command (the inspector's context menu).
     public static IEnumerable<ScriptableObject> All()
     {
-        var list = new List<ScriptableObject> { Colors, Skins, PlayerData, Inventory, Local, Local7351 };
+        var list = new List<ScriptableObject> { Colors, Skins, PlayerData, Inventory, Local, Second };
         list.AddRange(CustomBoards);
         list.AddRange(TutorialBoards);
         return list;

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -95,6 +96,25 @@ public static class Game
         var button = Commands.Find("Canvas/CustomData/Panel").GetComponentsInChildren<CustomDataButton>().First(b => b.GetComponentInChildren<TMP_Text>().text == name);
         button.Click();
         Wait(1);
+    }
+
+    /// <summary>The game server stand-in, in this process on a free loopback port.</summary>
+    public static readonly NakamaStandIn.StandInServer Server = StartServer(0);
+
+    public static NakamaStandIn.StandInServer StartServer(int port) => Task.Run(() => NakamaStandIn.StandInServer.StartAsync(port)).Result;
+
+    /// <summary>Signs in to the server stand-in as a new device and waits for the first menu.</summary>
+    public static void Online(bool newPlayer = false)
+    {
+        Start(Server.Port, newPlayer);
+        Until(() => Scene == 1 && Shows("Canvas/FirstMenu") || Scene == 2);
+    }
+
+    /// <summary>Closes the daily reward popup of a first sign-in of the day.</summary>
+    public static void TakeDailyReward()
+    {
+        Until(() => Shows(Popup + "/Submit"));
+        Do($"click {Popup}/Submit");
     }
 
     public static Vector3 Square(int pos) => Board.instance.road[pos - 1].position;

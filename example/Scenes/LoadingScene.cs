@@ -71,10 +71,10 @@ public static class LoadingScene
         var select = dev.gameObject.AddComponent<SelectCustomServerConnection>();
         var serverName = B.Add<Text>("Server", dev);
         serverName.text = GameAssets.Local.name;
-        B.Set(select, "connections", new List<NakamaConnectionData> { GameAssets.Local, GameAssets.Local7351 });
+        B.Set(select, "connections", new List<NakamaConnectionData> { GameAssets.Local, GameAssets.Second });
         B.Set(select, "nameText", serverName);
         B.Button("Server0", dev, () => select.ApplyNewConnection(0), GameAssets.Local.name);
-        B.Button("Server1", dev, () => select.ApplyNewConnection(1), GameAssets.Local7351.name);
+        B.Button("Server1", dev, () => select.ApplyNewConnection(1), GameAssets.Second.name);
         var custom = dev.gameObject.AddComponent<CustomConnect>();
         B.Set(custom, "field", B.Input("CustomId", dev));
         B.Button("Connect", dev, custom.Connect, "Connect");

@@ -169,8 +169,7 @@ namespace UnityEngine
     /// <summary>Unity's Random: Range(int, int) excludes max, Range(float, float) includes it.</summary>
     public static class Random
     {
-        static System.Random rng = new System.Random();
-        public static void InitState(int seed) => rng = new System.Random(seed);
+        static System.Random rng => System.Random.Shared;
         public static float value => (float)rng.NextDouble();
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
         public static float Range(float min, float max) => min + (max - min) * (float)(rng.Next(0, (1 << 24) + 1) / (double)(1 << 24));
