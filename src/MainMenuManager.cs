@@ -68,12 +68,14 @@ public class MainMenuManager : MonoBehaviour
     /// <summary>
     /// Each call also requests the daily reward again.
     /// </summary>
-    public void UpdatePlayer()
+    public async void UpdatePlayer()
     {
-        balance.UpdateBalance();
+        var balanceUpdate = balance.UpdateBalance();
         displayName.text = MultiplayerManager.Instance.playerData.displayName ;
         profilePicture_ring.sprite = MultiplayerManager.Instance.skins.GetRing(MultiplayerManager.Instance.playerData.active_RingId);
         profilePicture_middle.sprite = MultiplayerManager.Instance.skins.GetMiddle(MultiplayerManager.Instance.playerData.active_MiddleId);
+        // The reward is asked for once the wallet is read, so the shown balance never counts it twice.
+        await balanceUpdate;
         GetDailyReward();
     }
 
