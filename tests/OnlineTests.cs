@@ -72,13 +72,6 @@ public class OnlineTests
         Assert.NotNull(NakamaManager.Instance.Session.UserId);
     }
 
-    static void FindMatchA()
-    {
-        Game.Do("click Canvas/FirstMenu/PlayOnline");
-        Game.Do("click Canvas/OnlineMenu/MatchA");
-        Game.Until(() => Game.Shows("Canvas/FindingMatch"));
-    }
-
     [Fact]
     public void J16_FindMatchCancelAndStartAgainstTheServersRobot()
     {

@@ -17,7 +17,6 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         internal readonly List<(Delegate call, bool persistent)> calls = new List<(Delegate, bool)>();
-        public void RemoveAllListeners() => calls.Clear();
 
         protected void Add(Delegate d) => calls.Add((d, d.Target is Object o && !(o is Component c && c.awoken)));
         protected void Remove(Delegate d) { int i = calls.FindIndex(x => x.call.Equals(d)); if (i >= 0) calls.RemoveAt(i); }

@@ -100,8 +100,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-        public void StopCoroutine(Coroutine routine) { if (routine is not null) routine.done = true; }
-        public void StopAllCoroutines() => Engine.StopRoutines(this);
         public static void print(object message) => Debug.Log(message);
     }
 

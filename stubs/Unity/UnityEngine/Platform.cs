@@ -88,12 +88,10 @@ namespace UnityEngine
 
         public static void Save() { if (data is not null) File.WriteAllText(file, JsonSerializer.Serialize(data)); }
         public static bool HasKey(string key) => D.ContainsKey(key);
-        public static void DeleteKey(string key) { if (D.Remove(key)) Save(); }
         public static void DeleteAll() { D.Clear(); Save(); }
         public static int GetInt(string key, int defaultValue = 0) => Get(key, "i:") is string s ? int.Parse(s, CultureInfo.InvariantCulture) : defaultValue;
         public static void SetInt(string key, int value) => Put(key, "i:" + value.ToString(CultureInfo.InvariantCulture));
         public static string GetString(string key, string defaultValue = "") => Get(key, "s:") ?? defaultValue;
-        public static void SetString(string key, string value) => Put(key, "s:" + value);
     }
 
     public static class SystemInfo

@@ -16,7 +16,6 @@ namespace UnityEngine
         internal Transform() { }
 
         public Vector3 localPosition { get => lp; set => lp = value; }
-        public Quaternion localRotation { get => lr; set => lr = value; }
         public Vector3 localScale { get => ls; set => ls = value; }
         public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
         public Vector3 lossyScale => parentT is null ? ls : Vector3.Scale(parentT.lossyScale, ls);
@@ -68,12 +67,6 @@ namespace UnityEngine
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public int GetSiblingIndex() => parentT is null ? Engine.SceneRoots(go.sceneHandle).IndexOf(go) : parentT.children.IndexOf(this);
-        public void SetSiblingIndex(int index)
-        {
-            if (parentT is null) return;
-            parentT.children.Remove(this);
-            parentT.children.Insert(System.Math.Clamp(index, 0, parentT.children.Count), this);
-        }
 
         /// <summary>Finds a descendant by a name path such as "a/b/c".</summary>
         public Transform Find(string path)
