@@ -108,6 +108,8 @@ public class OnlineMatchTests
         Game.Tap(Game.Square(40));
         Game.Until(() => Game.Shows("Canvas/GameOver/WinPanel"), 30);
         Assert.Equal("180", Game.Text("Canvas/GameOver/WinPanel/Reward"));
+        Game.Do("click Canvas/GameOver/WinPanel/MainMenu");
+        Game.Until(() => Game.Scene == 1 && Game.Shows("Canvas/FirstMenu") && Game.Text("Canvas/TopBar/Balance/Amount") == "1180");
     }
 
     [Fact]

@@ -94,5 +94,8 @@ public class OnlineTests
         Assert.Equal(MatchData.PlayerType.robot, Game.Data.match_players[2].type);
         Assert.Equal(MultiplayerManager.Instance.GetPlayerID(), Game.Data.match_players[0].player_id);
         Assert.Equal(180, MatchMaker.config.winReward);
+        var wallet = MultiplayerManager.Instance.GetWallet();
+        Game.Until(() => wallet.IsCompleted);
+        Assert.Equal(1000, wallet.Result.coins);
     }
 }

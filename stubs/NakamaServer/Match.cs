@@ -32,6 +32,8 @@ namespace NakamaStandIn
     partial class Game
     {
         readonly Dictionary<string, Match> matches = new Dictionary<string, Match>();
+        // Entry cost and prize of match types a, b, c, as the MainMenu scene's FindMatchBtns give them; rooms are free.
+        static readonly (int cost, int prize)[] Stakes = { (100, 180), (100, 350), (2000, 7000) };
 
         Match NewMatch(int type, string host)
         {
@@ -156,6 +158,7 @@ namespace NakamaStandIn
                     p.player_id = a.Id;
                     p.player_name = a.DisplayName;
                     (p.pieceSkin_ring, p.pieceSkin_middle, p.diceSkin) = (a.Ring, a.Middle, a.Dice);
+                    if (m.Code == null) a.Coins -= Stakes[m.Type].cost;
                 }
                 else if (robots)
                 {
@@ -195,7 +198,9 @@ namespace NakamaStandIn
                 var a = m.Seated[s];
                 if (a == null || d.match_players[s].player_id != a.Id || d.match_players[s].type == MatchData.PlayerType.robot) continue;
                 a.Matches++;
-                if (s == d.winnerIndex) a.Wins.Add(DateTime.UtcNow);
+                if (s != d.winnerIndex) continue;
+                a.Wins.Add(DateTime.UtcNow);
+                if (m.Code == null) a.Coins += Stakes[m.Type].prize;
             }
         }
 
