@@ -302,7 +302,7 @@ public class LudoClient : MonoBehaviour
             RoleDiceVisual(newerData.dice[newerData.diceIndex], onComplated, forced);
             return;
         }
-        else if (newerData.turn != data.turn && newerData.match_state == MatchData.MatchState.rolling && data.match_state == MatchData.MatchState.rolling && data.match_players[data.turn].health == newerData.match_players[data.turn].health)// back to last player
+        else if (newerData.turn != data.turn && newerData.match_state == MatchData.MatchState.rolling && data.match_state == MatchData.MatchState.rolling && data.match_players[data.turn].health == newerData.match_players[data.turn].health && data.dice.Count > 0)// back to last player
         {
             print("false rolling");
 

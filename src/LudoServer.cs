@@ -31,7 +31,8 @@ public class LudoServer
                 data.match_players[i].player_name = playerType[i] == MatchData.PlayerType.robot ? "ربات" : "بازیکن";
 
             }
-            ApplyNewDices(0);
+            data.turn = Array.FindIndex(data.match_players, p => p.type != MatchData.PlayerType.empty_user);
+            ApplyNewDices(data.turn);
             Debug.Log("ofline game started");
         }
         else

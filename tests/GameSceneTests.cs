@@ -30,6 +30,14 @@ public class GameSceneTests
         Assert.Equal((Vector2)Game.Square(8), PiecePos(0, 0));
         Assert.Equal(Holder(1, 0), PiecePos(1, 0));
         Assert.True(Game.Shows("Canvas/SafeArea/Dice/Roll"));
+
+        Game.OfflineMatch("ehhe");
+        Assert.Equal(1, Game.Data.turn);
+        LudoClient.instance.server.data.dice.Clear();
+        LudoClient.instance.server.data.dice.AddRange(new[] { 6, 1 });
+        Roll();
+        Game.Tap(PiecePos(1, 0));
+        Game.Until(() => Game.Data.match_players[1].pieces[0] != 0);
     }
 
     [Fact]
