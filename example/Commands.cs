@@ -12,7 +12,7 @@ using UnityEngine.UI;
 
 public static class Commands
 {
-    public const string Help = "commands: show [path] | click <path> | tap <x> <y> | type <path> <text> | toggle <path> | key escape | wait <seconds> | call <path or asset> <Component.Method> | quit";
+    public const string Help = "commands: show [path] | click <path> | tap <x> <y> | type <path> <text> | toggle <path> | drag <path> <dx> <dy> | key escape | wait <seconds> | call <path or asset> <Component.Method> | quit";
 
     public static string Execute(string line)
     {
@@ -29,6 +29,7 @@ public static class Commands
                 case "tap": return Tap(arg);
                 case "type": return TypeText(arg);
                 case "toggle": return ToggleCmd(arg);
+                case "drag": return Drag(arg);
                 case "key":
                     if (!arg.Equals("escape", StringComparison.OrdinalIgnoreCase)) return "unknown key: " + arg;
                     EngineHost.PressKey(KeyCode.Escape);
@@ -147,6 +148,8 @@ public static class Commands
             }
             sb.Append(" @(").Append(F(go.transform.position.x)).Append(", ").Append(F(go.transform.position.y)).Append(')');
         }
+        var scale = go.transform.localScale;
+        if (scale != Vector3.one) sb.Append(" scale ").Append(scale.x == scale.y && scale.y == scale.z ? F(scale.x) : $"({F(scale.x)}, {F(scale.y)}, {F(scale.z)})");
         int face = DiceFace(go.transform);
         if (face > 0) sb.Append(" face ").Append(face);
         return sb.ToString();
@@ -232,6 +235,22 @@ public static class Commands
         if (!t) return "no toggle at " + path;
         t.isOn = !t.isOn;
         return path + (t.isOn ? " on" : " off");
+    }
+
+    // A finger dragging a scroll view's content by (dx, dy).
+    static string Drag(string arg)
+    {
+        var p = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (p.Length < 3) return "usage: drag <path> <dx> <dy>";
+        string path = string.Join(' ', p[..^2]);
+        var go = Find(path);
+        if (!go) return "not found: " + path;
+        if (!go.activeInHierarchy) return "not active: " + path;
+        var scroll = go.GetComponent<ScrollRect>();
+        if (!scroll) return "no scroll view at " + path;
+        scroll.content.anchoredPosition += new Vector2(Num(p[^2]), Num(p[^1]));
+        scroll.onValueChanged.Invoke(scroll.content.anchoredPosition);
+        return "dragged " + path;
     }
 
     // ---- call: the inspector's context menu on a scene object or an asset

@@ -367,10 +367,8 @@ public class MainMenuTests
         Game.Wait(0.5f);
         Assert.Equal(stopped, model.rotation);
 
-        // No ScrollRect: its onValueChanged is Shop_Dice.OnValueChange; items shrink towards the markers.
-        var items = (RectTransform)Commands.Find("Canvas/Shop/Dice/Items").transform;
-        items.anchoredPosition = new Vector2(0, 700);
-        Commands.Find("Canvas/Shop/Dice").GetComponent<Shop_Dice>().OnValueChange(Vector2.zero);
+        // Dragging the list up shrinks the items towards the top marker.
+        Game.Do("drag Canvas/Shop/Dice 0 700");
         Assert.Equal(200, model.localScale.x, 1);
     }
 

@@ -222,6 +222,9 @@ public static class MainMenuScene
         B.Set(dice, "endOfManitorBottom", bottom);
         B.Set(dice, "Speed", 2f);
         dice.contentPlaceHolder = B.Obj("Items", pages[1].transform).transform;
+        var scroll = pages[1].gameObject.AddComponent<ScrollRect>();
+        scroll.content = (RectTransform)dice.contentPlaceHolder;
+        scroll.onValueChanged.AddListener(dice.OnValueChange);
         var diceItem = B.Image("DiceItem", templates).gameObject.AddComponent<Dice_Content>();
         B.Set(diceItem, "background", diceItem.GetComponent<Image>());
         B.Set(diceItem, "equipedSprite", B.Sprite("diceEquipped"));

@@ -42,7 +42,7 @@ namespace DG.Tweening
         /// <summary>Sets the animated state at time t within one loop.</summary>
         internal abstract void Apply(float t);
         internal virtual void Rewind() { }
-        internal bool TargetDead => hasTarget && !target;
+        internal virtual bool TargetDead => hasTarget && !target;
 
         internal static void Fire(TweenCallback cb)
         {
@@ -131,6 +131,8 @@ namespace DG.Tweening
 
         internal Sequence() : base(null, false) { }
         internal override float Duration => duration;
+        /// <summary>Safe mode: a sequence dies with the target of a tween it has yet to finish, skipping its callbacks.</summary>
+        internal override bool TargetDead => items.Any(i => !i.done && i.tween is { TargetDead: true });
 
         public Sequence Append(Tween t) => Add(duration, t);
         public Sequence Join(Tween t) => Add(lastAt, t);

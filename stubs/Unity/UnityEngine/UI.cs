@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.UI: Graphic, Image, Text, Button, Toggle/ToggleGroup, HorizontalLayoutGroup, LayoutRebuilder.
+// Stands in for UnityEngine.UI: Graphic, Image, Text, Button, Toggle/ToggleGroup, ScrollRect, HorizontalLayoutGroup, LayoutRebuilder.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -71,6 +71,14 @@ namespace UnityEngine.UI
             foreach (var t in Object.FindObjectsOfType<Toggle>()) if (t != self && t.group == this && t.isOn) return true;
             return false;
         }
+    }
+
+    /// <summary>A scroll view: the host's drag moves the content and raises onValueChanged with the content's new position.</summary>
+    public class ScrollRect : Behaviour
+    {
+        [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
+        public RectTransform content;
+        public ScrollRectEvent onValueChanged = new ScrollRectEvent();
     }
 
     public class HorizontalLayoutGroup : Behaviour
