@@ -34,11 +34,7 @@ public static class Commands
                     if (!arg.Equals("escape", StringComparison.OrdinalIgnoreCase)) return "unknown key: " + arg;
                     EngineHost.PressKey(KeyCode.Escape);
                     return "escape pressed";
-                case "wait":
-                    EngineHost.RunUntil(() => false, Num(arg));
-                    return "waited " + arg + " s";
                 case "call": return Call(arg);
-                case "quit": return "bye";
                 default: return "unknown command. " + Help;
             }
         }

@@ -93,8 +93,9 @@ public static class Game
     {
         Do("type Canvas/CustomData/Password " + GameScene.CustomDataPassword);
         Do("click Canvas/CustomData/Enter");
-        var button = Commands.Find("Canvas/CustomData/Panel").GetComponentsInChildren<CustomDataButton>().First(b => b.GetComponentInChildren<TMP_Text>().text == name);
-        button.Click();
+        int k = 0;
+        while (Text($"Canvas/CustomData/Panel/Board(Clone)#{k}/Text") != name) k++;
+        Do($"click Canvas/CustomData/Panel/Board(Clone)#{k}");
         Wait(1);
     }
 

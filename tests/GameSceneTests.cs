@@ -44,9 +44,13 @@ public class GameSceneTests
     public void J20_RobotRollsAndPicksTheCapture()
     {
         Game.OfflineMatch("hree");
-        Game.CustomBoard("Robot capture");
+        // The robot's capturing piece is its second movable one.
+        var board = Build.Asset<CustomDataSO>("Robot capture, second piece");
+        board.data = JsonUtility.FromJson<MatchData>(JsonUtility.ToJson(GameAssets.CustomBoards.First(b => b.name == "Robot capture").data));
+        board.data.match_players[1].pieces = new[] { 20, 5, 0, 0 };
+        CustomServerApplyer.Apply(board);
         Game.Until(() => Game.Data.turn == 0 && LudoClient.instance.state == LudoClient.State.roling);
-        Assert.Equal(new[] { 8, 20, 0, 0 }, Game.Data.match_players[1].pieces);
+        Assert.Equal(new[] { 20, 8, 0, 0 }, Game.Data.match_players[1].pieces);
         Assert.Equal(0, Game.Data.match_players[0].pieces[0]);
     }
 
@@ -123,19 +127,21 @@ public class GameSceneTests
         Assert.Equal("Nice move!", Game.Text("Canvas/SafeArea/PlayerStats/Player 0/ChatBubble/Bubble/Text"));
         Assert.True(Game.Shows("Canvas/SafeArea/PlayerStats/Player 0/ChatBubble/Bubble"));
         Assert.False(Game.Shows("Canvas/Chat/ChatPanel"));
-        Assert.True(Game.Logged("Chat:msg3"));
+        Assert.True(Game.Logged("GA design event: Chat:msg3"));
         Game.Wait(1.5f);
         Assert.False(Game.Shows("Canvas/SafeArea/PlayerStats/Player 0/ChatBubble/Bubble"));
     }
 
     [Fact]
-    public void J24_LeaveMatchThroughTheClosePopup()
+    public void J24_LeaveMatchThroughTheClosePopup_J30_FinishEvent()
     {
         Game.OfflineMatch("hree");
+        Assert.True(Game.Logged("GA initialize"));
         Game.Do("click Canvas/SafeArea/TopBar/Close");
         Assert.True(Game.Shows("Canvas/ClosePopup"));
         Game.Do("click Canvas/ClosePopup/Yes");
         Game.Until(() => Game.Scene == 1 && Game.Shows("Canvas/OfflineMenu"));
+        Assert.True(Game.Logged("GA design event: Finisha:robotCount1 value -1"));
     }
 
     [Fact]
@@ -225,19 +231,5 @@ public class GameSceneTests
         Assert.Equal(Vector2.one, safe.anchorMax);
         Assert.Contains(Commands.Find("Canvas/SafeArea/TopBar/FPS/Text").GetComponent<UnityEngine.UI.Text>().text, new[] { "29FPS", "30FPS" });
         Assert.True(Game.Logged("!نتم رییغت هب زاین نودب مالس"));
-    }
-
-    [Fact]
-    public void J30_AnalyticsStartFinishAndChatEvents()
-    {
-        Game.OfflineMatch("hree");
-        Assert.True(Game.Logged("GA initialize"));
-        Game.Do("click Canvas/SafeArea/TopBar/Chat");
-        Game.Do("click Canvas/Chat/ChatPanel/Content/Messages(Clone)#0/Message(Clone)#1");
-        Assert.True(Game.Logged("GA design event: Chat:msg1"));
-        Game.Do("click Canvas/SafeArea/TopBar/Close");
-        Game.Do("click Canvas/ClosePopup/Yes");
-        Game.Until(() => Game.Scene == 1);
-        Assert.True(Game.Logged("GA design event: Finisha:robotCount1 value -1"));
     }
 }

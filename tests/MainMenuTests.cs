@@ -187,7 +187,7 @@ public class MainMenuTests
         Game.Do("toggle Canvas/Setting/Sound");
         Game.Do("click Canvas/Setting/Back");
         Assert.Equal(1, AudioListener.volume);
-        Assert.False(PlayerPrefs.HasKey("SoundSetting"));
+        Assert.Equal(-1, PlayerPrefs.GetInt("SoundSetting", -1));
         Game.Do("click Canvas/FirstMenu/Setting");
         Assert.True(Commands.Find("Canvas/Setting/Sound").GetComponent<UnityEngine.UI.Toggle>().isOn);
         Game.Wait(0.5f);

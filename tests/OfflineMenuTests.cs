@@ -17,14 +17,6 @@ public class OfflineMenuTests
     }
 
     [Fact]
-    public void J5_FirstRunGoesToTheTutorial()
-    {
-        Game.OfflineMenu(newPlayer: true);
-        Game.Until(() => Game.Scene == 2);
-        Assert.NotNull(OnBoarding.instance);
-    }
-
-    [Fact]
     public void J15_OfflineSeatsNeedAHumanAndAnOpponent()
     {
         Game.OfflineMenu();

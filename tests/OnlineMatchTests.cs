@@ -98,9 +98,12 @@ public class OnlineMatchTests
         MatchAgainstRobot();
         Assert.True(Game.Logged("GA design event: Starta:robotCount1"));
         Assert.Equal(0, LudoClient.instance.server.myIndex);
+        int engineThread = System.Environment.CurrentManagedThreadId, stateThread = 0;
+        MultiplayerManager.Instance.OnMatchDataRecive += _ => stateThread = System.Environment.CurrentManagedThreadId;
         PlayOwnTurn();
         Game.Until(() => Game.Data.turn == 2, 30);
         Game.Until(() => Game.Data.turn == 0 && LudoClient.instance.state == LudoClient.State.roling, 30);
+        Assert.Equal(engineThread, stateThread);
         Game.CustomBoard("Win next move 1v1");
         Game.Until(() => LudoClient.instance.state == LudoClient.State.roling);
         Game.Do("click Canvas/SafeArea/Dice/Roll");

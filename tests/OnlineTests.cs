@@ -64,7 +64,7 @@ public class OnlineTests
         Game.Do("click Canvas/Dev/Server1");
         Assert.Equal("Second", Commands.Find("Canvas/Dev/Server").GetComponent<UnityEngine.UI.Text>().text);
         Game.Do("click Canvas/Dev/ClearPrefs");
-        Assert.False(PlayerPrefs.HasKey("newPlayer"));
+        Assert.Equal(-1, PlayerPrefs.GetInt("newPlayer", -1));
         Game.Do("type Canvas/Dev/CustomId tester-custom-1");
         Game.Do("click Canvas/Dev/Connect");
         Game.Until(() => Game.Scene == 2);

@@ -111,11 +111,7 @@ namespace Nakama.Helpers
                 };
             }
 
-            private void Post(Action action)
-            {
-                if (context == null) action();
-                else context.Post(_ => action(), null);
-            }
+            private void Post(Action action) => context.Post(_ => action(), null);
 
             public Task ConnectAsync(Uri uri, int timeout) => adapter.ConnectAsync(uri, timeout);
             public Task SendAsync(ArraySegment<byte> buffer, bool reliable, CancellationToken canceller) => adapter.SendAsync(buffer, reliable, canceller);

@@ -82,8 +82,6 @@ namespace DG.Tweening
 
         public static TweenerCore<Vector3> DOShakeRotation(this Transform t, float duration, float strength = 90, int vibrato = 10, float randomness = 90, bool fadeOut = true) =>
             Shake(t, () => t.localEulerAngles, v => t.localEulerAngles = v, duration, Vector3.one * strength, vibrato, fadeOut);
-        public static TweenerCore<Vector3> DOShakePosition(this Transform t, float duration, float strength = 1, int vibrato = 10, float randomness = 90, bool snapping = false, bool fadeOut = true) =>
-            Shake(t, () => t.localPosition, v => t.localPosition = v, duration, Vector3.one * strength, vibrato, fadeOut);
         public static TweenerCore<Vector3> DOShakePosition(this Camera c, float duration, float strength = 3, int vibrato = 10, float randomness = 90, bool fadeOut = true) =>
             Shake(c, () => c.transform.localPosition, v => c.transform.localPosition = v, duration, new Vector3(strength, strength, 0), vibrato, fadeOut);
 

@@ -9,14 +9,9 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease
-    {
-        Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic,
-        InQuart, OutQuart, InOutQuart, InQuint, OutQuint, InOutQuint, InExpo, OutExpo, InOutExpo, InCirc, OutCirc, InOutCirc,
-        InElastic, OutElastic, InOutElastic, InBack, OutBack, InOutBack, InBounce, OutBounce, InOutBounce
-    }
+    public enum Ease { Unset, Linear, OutQuad, InOutQuad }
 
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
+    public enum RotateMode { Fast, FastBeyond360 }
 
     /// <summary>A tween starts on the frame after it is made (unless put in a sequence) and reads its start value then.</summary>
     public abstract class Tween
@@ -225,29 +220,13 @@ namespace DG.Tweening
         /// <summary>Ease curves (Unset is DOTween's default, OutQuad).</summary>
         internal static float Eval(Ease ease, float t)
         {
-            if (ease == Ease.Unset) ease = Ease.OutQuad;
-            if (ease == Ease.Linear || t <= 0 || t >= 1) return Math.Clamp(t, 0, 1);
-            int family = ((int)ease - 2) / 3, kind = ((int)ease - 2) % 3;
-            float In(float x) => family switch
+            t = Math.Clamp(t, 0, 1);
+            return ease switch
             {
-                0 => 1 - MathF.Cos(x * MathF.PI / 2),
-                1 => x * x,
-                2 => x * x * x,
-                3 => x * x * x * x,
-                4 => x * x * x * x * x,
-                5 => x <= 0 ? 0 : MathF.Pow(2, 10 * (x - 1)),
-                6 => 1 - MathF.Sqrt(1 - x * x),
-                7 => x <= 0 || x >= 1 ? x : -MathF.Pow(2, 10 * (x - 1)) * MathF.Sin((x - 1.075f) * 2 * MathF.PI / 0.3f),
-                8 => x * x * (2.70158f * x - 1.70158f),
-                _ => 1 - BounceOut(1 - x),
+                Ease.Linear => t,
+                Ease.InOutQuad => t < 0.5f ? 2 * t * t : 1 - 2 * (1 - t) * (1 - t),
+                _ => 1 - (1 - t) * (1 - t),
             };
-            return kind == 0 ? In(t) : kind == 1 ? 1 - In(1 - t) : t < 0.5f ? In(2 * t) / 2 : 1 - In(2 - 2 * t) / 2;
         }
-
-        static float BounceOut(float x) =>
-            x < 1 / 2.75f ? 7.5625f * x * x
-            : x < 2 / 2.75f ? 7.5625f * (x -= 1.5f / 2.75f) * x + 0.75f
-            : x < 2.5f / 2.75f ? 7.5625f * (x -= 2.25f / 2.75f) * x + 0.9375f
-            : 7.5625f * (x -= 2.625f / 2.75f) * x + 0.984375f;
     }
 }

@@ -28,7 +28,7 @@ namespace Bazaar.Poolakey.Data
     public class PurchaseInfo
     {
         public enum State { Bought, Refunded, Consumed }
-        public string orderId, purchaseToken, payload, packageName, productId;
+        public string purchaseToken, productId;
         public State purchaseState;
     }
 }

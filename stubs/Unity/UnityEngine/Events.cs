@@ -19,7 +19,6 @@ namespace UnityEngine.Events
         internal readonly List<(Delegate call, bool persistent)> calls = new List<(Delegate, bool)>();
 
         protected void Add(Delegate d) => calls.Add((d, d.Target is Object o && !(o is Component c && c.awoken)));
-        protected void Remove(Delegate d) { int i = calls.FindIndex(x => x.call.Equals(d)); if (i >= 0) calls.RemoveAt(i); }
         protected Delegate[] Snapshot() => calls.Select(x => x.call).ToArray();
 
         internal UnityEventBase Clone(Dictionary<object, object> map)
@@ -36,7 +35,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => Add(call);
-        public void RemoveListener(UnityAction call) => Remove(call);
         public void Invoke() { foreach (UnityAction a in Snapshot()) a(); }
     }
 
@@ -44,7 +42,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
-        public void RemoveListener(UnityAction<T0> call) => Remove(call);
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Snapshot()) a(arg0); }
     }
 }

@@ -23,7 +23,7 @@ namespace UnityEngine
         public static int frameCount => Engine.frame;
     }
 
-    public enum KeyCode { None = 0, Return = 13, Escape = 27, Space = 32 }
+    public enum KeyCode { None = 0, Escape = 27 }
 
     public static class Input
     {
@@ -87,11 +87,9 @@ namespace UnityEngine
         static string Get(string key, string kind) => D.TryGetValue(key, out var v) && v.StartsWith(kind) ? v.Substring(2) : null;
 
         public static void Save() { if (data is not null) File.WriteAllText(file, JsonSerializer.Serialize(data)); }
-        public static bool HasKey(string key) => D.ContainsKey(key);
         public static void DeleteAll() { D.Clear(); Save(); }
         public static int GetInt(string key, int defaultValue = 0) => Get(key, "i:") is string s ? int.Parse(s, CultureInfo.InvariantCulture) : defaultValue;
         public static void SetInt(string key, int value) => Put(key, "i:" + value.ToString(CultureInfo.InvariantCulture));
-        public static string GetString(string key, string defaultValue = "") => Get(key, "s:") ?? defaultValue;
     }
 
     public static class SystemInfo

@@ -7,8 +7,7 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; private set; }
-        public event Action<AsyncOperation> completed;
-        internal void Finish() { isDone = true; completed?.Invoke(this); }
+        internal void Finish() { isDone = true; }
     }
 }
 
@@ -39,7 +38,6 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(int sceneBuildIndex) => Engine.RequestLoad(sceneBuildIndex);
         public static void LoadScene(string sceneName) => Engine.RequestLoad(IndexOf(sceneName));
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => Engine.RequestLoad(sceneBuildIndex);
-        public static AsyncOperation LoadSceneAsync(string sceneName) => Engine.RequestLoad(IndexOf(sceneName));
         static int IndexOf(string name) => Engine.scenes.Where(s => s.Value.name == name).Select(s => (int?)s.Key).FirstOrDefault() ?? -1;
     }
 }

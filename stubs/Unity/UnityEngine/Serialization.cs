@@ -158,7 +158,7 @@ namespace UnityEngine
             map[s] = g;
             map[st] = gt;
             gt.lp = st.lp; gt.lr = st.lr; gt.ls = st.ls;
-            gt.sizeDelta = st.sizeDelta; gt.anchorMin = st.anchorMin; gt.anchorMax = st.anchorMax; gt.pivot = st.pivot;
+            gt.sizeDelta = st.sizeDelta; gt.anchorMin = st.anchorMin; gt.anchorMax = st.anchorMax;
             if (parent is not null) { gt.parentT = parent; parent.children.Add(gt); }
             foreach (var c in s.components)
             {
