@@ -176,7 +176,14 @@ public class Board : MonoBehaviour
                         if (lastPos == 0)
                             currentPiece.position = pieceHolder[i].list[j].position;
                             else
+                            {
                                 tween = Kill(currentPiece, pieceHolder[i].list[j].position);
+                                // The captured piece gives up its square, unless another piece already
+                                // holds it, such as a capturer placed there earlier in this apply.
+                                if (currentPiece.location != null && !players.Any(p => p != null && p.list.Any(o => o != currentPiece && o.location == currentPiece.location)))
+                                    currentPiece.location.GetComponent<Steps>().StepOutSide();
+                                currentPiece.location = null;
+                            }
                     }
                     else if (newPos != lastPos)
                     {
@@ -225,7 +232,8 @@ public class Board : MonoBehaviour
                             // For a piece still on the road this is the road steps to the turn-in
                             // plus the lane steps; e.g. seat 1 moving from 8 to 42 gives
                             // 10+42-8-40 = 4, which is animated, while more than six teleports.
-                            if (Math.Abs(lastIndex + newPos - lastPos - 40) > 6)
+                            // For a piece already in the lane it is the lane steps alone.
+                            if (Math.Abs((lastPos > 40 ? 40 : lastIndex) + newPos - lastPos - 40) > 6)
                             {
                                 newPos = (newPos - 41) % 4;
                                 forceMove(currentPiece, finish[i].list, newPos, i);

@@ -87,10 +87,10 @@ public class CoinManager : MonoBehaviour
         int recivedAmount = newAmount - lastAmount;
         // Each landing coin adds add to the running total. For example, receiving 250 with a pool
         // of 20 gives add 12, so 20 coins add 240 and the final callback adds 250 % 20 = 10,
-        // ending at 250. Receiving 250 or less gives add 1.
+        // ending at 250. Receiving no more than the pool gives add 1, with one coin per unit.
         int add = recivedAmount > maxCoin ? recivedAmount / maxCoin : 1;
 
-        int numCoins = math.min(newAmount, _coins.Count);
+        int numCoins = math.min(recivedAmount, _coins.Count);
 
 
         Sequence coinsSequence = DOTween.Sequence();
@@ -101,6 +101,8 @@ public class CoinManager : MonoBehaviour
             // Coins start scattered sideways by up to spread around the collection point.
             coin.transform.position = collectedPos + new Vector3(UnityEngine.Random.Range(-spread, spread), 0f, 0f);
             coin.SetActive(true);
+            // A pooled coin ends its last flight at half scale.
+            coin.transform.localScale = Vector3.one;
 
             Vector3 endScale = Vector3.one;
             Sequence seq = DOTween.Sequence();

@@ -7,7 +7,7 @@ public class FPScounter : MonoBehaviour
     float fps;
     void Update()
     {
-        fps = Time.frameCount / Time.time;
+        fps = 1f / Time.deltaTime;
         counter.text = ((int)fps).ToString() + "FPS";
     }
 }

@@ -113,11 +113,19 @@ public class LudoClient : MonoBehaviour
                 Timer.Instance.StartTimer(newDataFromServer.turnTime, newDataFromServer.turn);
                 if (!isLocalGame)
                 {
+                    // The first state is queued now and the queue is held for the wait, so updates
+                    // that come meanwhile stay behind it, and profile updates reach it too.
+                    applingResult = true;
+                    dataQueue.Add(newDataFromServer);
                     var p = DOTween.Sequence();
                     p.AppendInterval(3);
                     p.AppendCallback(() =>
                     {
+                        applingResult = false;
+                        var later = dataQueue.GetRange(1, dataQueue.Count - 1);
+                        dataQueue.Clear();
                         DataApplyerAgent(newDataFromServer, limitedApply_onlyProfile);
+                        dataQueue.AddRange(later);
                     });
                     p.Play();
                     return;
@@ -181,7 +189,7 @@ public class LudoClient : MonoBehaviour
 
                 if (!isLocalGame)
                 {
-                    Timer.Instance.StartTimer(newDataFromServer.turnTime, newDataFromServer.turn);
+                    Timer.Instance.StartTimer(data.turnTime, data.turn);
                 }
                 PlayerStats.Instance.UpdateStats(data.match_players);
 

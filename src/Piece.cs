@@ -13,6 +13,7 @@ public class Piece : MonoBehaviour
     [SerializeField] public PieceEffects effects;
     Vector2 GlowOriginalSize;
     bool isGlowActive;
+    Sequence glow;
 
     public Vector2 position
     {
@@ -61,7 +62,8 @@ public class Piece : MonoBehaviour
         isGlowActive = true;
 
         Glow.enabled = true;
-        var glow = DOTween.Sequence();
+        glow?.Kill();
+        glow = DOTween.Sequence();
         glow.Append(Glow.transform.DOScale(GlowOriginalSize * 1.1f, GlowTransformDuration));
         glow.Append(Glow.transform.DOScale(GlowOriginalSize, GlowTransformDuration));
         glow.AppendCallback(() =>

@@ -26,6 +26,8 @@ public class Steps : MonoBehaviour
     public void ActiveEffect(int playerIndex)
     {
 
+        // A fade still running from the last leave would disable the effect under this player.
+        Effect.DOKill();
         Effect.enabled = true;
         Effect.color = Colors.GetBrightrColor(playerIndex);
     }

@@ -115,6 +115,16 @@ public class GameSceneTests
         Assert.Equal((Vector2)Board.instance.finish[0].list[2].position, PiecePos(0, 2));
         Board.instance.ApplyPos(b, Board2(new[] { 12, 42, 43, 0 }, new int[4]), () => { }, true);
         Assert.Equal((Vector2)Game.Square(12), PiecePos(0, 0));
+        // Seat 1: a piece sent home with no capturer frees its square; a lane move of two is animated.
+        var c = Board2(new[] { 12, 42, 43, 0 }, new[] { 20, 41, 0, 0 });
+        Board.instance.ApplyPos(Board2(new[] { 12, 42, 43, 0 }, new int[4]), c, () => { }, true);
+        Game.Wait(1);
+        Board.instance.ApplyPos(c, Board2(new[] { 12, 42, 43, 0 }, new[] { 0, 43, 0, 0 }), () => { }, false);
+        Assert.Equal((Vector2)Board.instance.finish[1].list[0].position, PiecePos(1, 1));
+        Game.Wait(2);
+        Assert.Equal((Vector2)Board.instance.finish[1].list[2].position, PiecePos(1, 1));
+        Assert.Equal(Holder(1, 0), PiecePos(1, 0));
+        Assert.False(Board.instance.road[19].GetComponent<Steps>().IsAnyOneInside());
     }
 
     [Fact]

@@ -81,6 +81,10 @@ public class MainMenuTests
         Game.Wait(1);
         Assert.False(Game.Shows(Game.Popup));
         Assert.Equal("1100", Game.Text(Balance));
+        // A reward smaller than the coin pool flies one coin a coin.
+        MainMenuManager.Instance.balance.UpdateBalance(1105);
+        Game.Wait(3);
+        Assert.Equal("1105", Game.Text(Balance));
     }
 
     [Fact]
@@ -278,9 +282,9 @@ public class MainMenuTests
         Assert.True(Game.Shows(item + "1"));
         Game.Do("click Canvas/News/Back");
         Game.Do("click Canvas/FirstMenu/News");
-        Game.Until(() => Game.Shows(item + "1"));
+        Game.Until(() => Game.Shows(item + "0"));
         Assert.Equal(2, Commands.Find("Canvas/News/News").transform.childCount);
-        Assert.True(Game.Shows(item + "0"));
+        Assert.True(Game.Shows(item + "1"));
     }
 
     [Fact]
