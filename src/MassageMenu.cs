@@ -15,8 +15,8 @@ public class MassageMenu : MonoBehaviour
 
     public async void ShowNews()
     {
-        ResetMassages();
         var news = await MultiplayerManager.Instance.GetNews();
+        ResetMassages();
         foreach (var newMassage in news)
         {
             var msg = Instantiate(massage, massagePlaceHolder);

@@ -40,11 +40,18 @@ public class MultiplayerManager : MonoBehaviour
             try
             {
 
-                OnChecngeState?.Invoke(_state, value);
-            }
-            catch
-            {
-                Debug.Log("error to change state");
+                // Each subscriber is called on its own, so one that throws does not skip the rest.
+                foreach (Action<State, State> subscriber in OnChecngeState?.GetInvocationList() ?? Array.Empty<Delegate>())
+                {
+                    try
+                    {
+                        subscriber(_state, value);
+                    }
+                    catch (Exception e)
+                    {
+                        Debug.LogException(e);
+                    }
+                }
             }
             finally
             {
@@ -259,9 +266,20 @@ public class MultiplayerManager : MonoBehaviour
 
     public async void RejoinToMatch(string matchId)
     {
-        match = await NakamaManager.Instance.Socket.JoinMatchAsync(matchId);
-        print(matchId);
-        await SendMatchMessage("",OpCode.ReJoin);
+        try
+        {
+            match = await NakamaManager.Instance.Socket.JoinMatchAsync(matchId);
+            print(matchId);
+            await SendMatchMessage("",OpCode.ReJoin);
+        }
+        catch (Exception e)
+        {
+            // The match may have ended meanwhile: say so and go on to the menu.
+            Debug.LogException(e);
+            CustomPopUpManager.Instance.ShowPopUp("خطا", "مشکلی سمت سرور وجود دارد...","عجب","");
+            state = State.mainMenuOnline;
+            SceneManager.LoadScene(1);
+        }
     }
 
     public async void StartOnlineGame()
@@ -281,7 +299,15 @@ public class MultiplayerManager : MonoBehaviour
 
     public async void CancleMakeOrJoinMatch()
     {
-        CloseMatch();
+        try
+        {
+            await CloseMatch();
+        }
+        catch (Exception e)
+        {
+            Debug.LogException(e);
+            state = State.mainMenuOnline;
+        }
     }
 
     public async Task CloseMatch()
@@ -417,21 +443,21 @@ public class MultiplayerManager : MonoBehaviour
     {
         await NakamaManager.Instance.Socket.SendMatchStateAsync(match.Id, (long) opCode, message);
     }
-    public void SendCustomData(MatchData custom)
+    public async void SendCustomData(MatchData custom)
     {
-        SendMatchMessage(JsonUtility.ToJson(custom),OpCode.CUSTOM);
+        await SendMatchMessage(JsonUtility.ToJson(custom),OpCode.CUSTOM);
     }
 
-    public void SendForceStartGameMessage(bool disableRobot=true)
+    public async void SendForceStartGameMessage(bool disableRobot=true)
     {
         if (disableRobot)
         {
-            SendMatchMessage("", OpCode.Start_Match_WithOutRobot);
+            await SendMatchMessage("", OpCode.Start_Match_WithOutRobot);
             
         }
         else
         {
-            SendMatchMessage("", OpCode.START);
+            await SendMatchMessage("", OpCode.START);
 
         }
     }
@@ -648,11 +674,11 @@ public class MultiplayerManager : MonoBehaviour
             var response = await NakamaManager.Instance.SendRPC("create_room", "{}");
             ServerResult<FriendMatchResponse> convertedResult =ServerResultConvertor.ConvertToServerResult<FriendMatchResponse>(response.Payload);
             
-            match = await NakamaManager.Instance.Socket.JoinMatchAsync(convertedResult.data.matchId);
             if (!convertedResult.success)
             {
                 throw new Exception();
             }
+            match = await NakamaManager.Instance.Socket.JoinMatchAsync(convertedResult.data.matchId);
 
              return convertedResult.data;
         }

@@ -77,6 +77,7 @@ public class Shop_Dice : MonoBehaviour
         if (CurrentInspecting == content)
         {
             CurrentInspecting.Stop();
+            CurrentInspecting = null;
         }
         else
         {

@@ -105,6 +105,18 @@ public class Shop_Pieces : MonoBehaviour
     /// </summary>
     public void Fetch()
     {
+        // The items browsed while the shop was last open go back to the non-active look.
+        if (_Rings.Count > 0)
+        {
+            _Rings[current_ring_index].image.color = new Color(1, 1, 1, .5f);
+            _Rings[current_ring_index].GetComponent<RectTransform>().sizeDelta = nonActiveItemSize;
+        }
+        if (_Middles.Count > 0)
+        {
+            _Middles[current_middle_index].image.color = new Color(1, 1, 1, .5f);
+            _Middles[current_middle_index].GetComponent<RectTransform>().sizeDelta = nonActiveItemSize;
+        }
+
         current_ring_index = _Rings.FindIndex(p => p.id == MultiplayerManager.Instance.playerData.active_RingId);
         current_middle_index = _Middles.FindIndex(p => p.id == MultiplayerManager.Instance.playerData.active_MiddleId);
 

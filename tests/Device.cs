@@ -15,9 +15,9 @@ public class Device
     IMatch match;
     public readonly ConcurrentQueue<(long op, string data)> Received = new ConcurrentQueue<(long, string)>();
 
-    public Device(string name)
+    public Device(string name, string deviceId = null)
     {
-        session = Off(() => client.AuthenticateDeviceAsync(Guid.NewGuid().ToString(), name));
+        session = Off(() => client.AuthenticateDeviceAsync(deviceId ?? Guid.NewGuid().ToString(), name));
         socket = Socket.From(client);
         socket.ReceivedMatchState += s => Received.Enqueue((s.OpCode, Encoding.UTF8.GetString(s.State)));
         Off(async () => { await socket.ConnectAsync(session); return 0; });

@@ -56,7 +56,20 @@ public class OnlineMatchTests
         Assert.Equal(GameAssets.PlayerData.displayName, Game.Text("Canvas/PlayWithFriends/Room/Player0/Name"));
         Assert.False(Game.Shows("Canvas/PlayWithFriends/Room/Player2/Name"));
         Game.Do("click Canvas/PlayWithFriends/Room/Start");
-        Game.Until(() => Game.Scene == 2 && LudoClient.instance && LudoClient.instance.state != LudoClient.State.wating, 30);
+        Game.Until(() => Game.Scene == 2 && LudoClient.instance && LudoClient.instance.server?.data.match_players.Any(p => p.player_name == "friend") == true, 30);
+        // An update that comes while the first board waits is applied after it, and the timer follows it.
+        var custom = JsonUtility.FromJson<MatchData>(JsonUtility.ToJson(LudoClient.instance.server.data));
+        int friendSeat = System.Array.FindIndex(custom.match_players, p => p.player_name == "friend");
+        custom.turn = friendSeat;
+        friend.Send(MultiplayerManager.OpCode.CUSTOM, JsonUtility.ToJson(custom));
+        Game.Until(() => LudoClient.instance.server.data.turn == friendSeat);
+        Assert.Equal(LudoClient.State.wating, LudoClient.instance.state);
+        Game.Wait(3);
+        Game.Until(() => LudoClient.instance.state != LudoClient.State.wating);
+        Game.Wait(0.1f);
+        Assert.Equal(friendSeat, Game.Data.turn);
+        Assert.True(Commands.Find($"Canvas/SafeArea/PlayerStats/Player {friendSeat}/Timer").GetComponent<UnityEngine.UI.Image>().fillAmount > 0);
+        Assert.Equal(0, Commands.Find("Canvas/SafeArea/PlayerStats/Player 0/Timer").GetComponent<UnityEngine.UI.Image>().fillAmount);
         Assert.True(friend.Got(MultiplayerManager.OpCode.START));
         Assert.Equal(2, Game.Data.match_players.Count(p => p.type == MatchData.PlayerType.active));
         Assert.DoesNotContain(Game.Data.match_players, p => p.type == MatchData.PlayerType.robot);
@@ -132,6 +145,17 @@ public class OnlineMatchTests
         Game.Until(() => Game.Scene == 2 && LudoClient.instance && LudoClient.instance.state != LudoClient.State.wating, 30);
         Assert.Equal(myId, Game.Data.match_players[0].player_id);
         Assert.False(LudoClient.instance.isLocalGame);
+        // The match ends before the answer: the rejoin shows the error and opens the menu.
+        Game.Start(Game.Server.Port, dataDir: dir);
+        Game.Until(() => Game.Shows(Game.Popup + "/Submit"));
+        var self = new Device("self", File.ReadAllText(Path.Combine(dir, "device_id")).Trim());
+        var matchId = self.Rpc<LastMatch>("get_last_match", "{}").data.matchId;
+        self.Join(matchId);
+        self.Send(MultiplayerManager.OpCode.Leave, "");
+        Game.Until(() => { try { self.Join(matchId); return false; } catch (System.AggregateException) { return true; } });
+        Game.Do($"click {Game.Popup}/Submit");
+        Game.Until(() => Game.Scene == 1 && Game.Shows("Canvas/FirstMenu") && Game.Shows(Game.Popup + "/Cancel"));
+        Assert.Equal("خطا", Game.Text(Game.Popup + "/Title"));
     }
 
     [Fact]

@@ -206,6 +206,7 @@ public static class MainMenuScene
         var item = B.Image("Piece", templates).gameObject.AddComponent<PiecesContent>();
         item.GetComponent<RectTransform>().sizeDelta = new Vector2(200, 200);
         item.image = item.GetComponent<Image>();
+        item.image.color = new Color(1, 1, 1, .5f);
         var price = B.Obj("Price", item.transform);
         B.Image("Coin", price.transform, B.Sprite("coin"));
         item.PriceText = Rtl("Text", price.transform);

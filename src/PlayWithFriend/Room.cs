@@ -1,7 +1,7 @@
 /*
  * Shows a hosted or joined room. initRoom fills one Player slot per member by index, shows the
- * start button only to the host and subscribes to lobby updates. Close empties every slot and
- * returns to the choice panel, and it also runs on disable.
+ * start button only to the host and subscribes to lobby updates. Close empties every slot,
+ * returns to the choice panel and unsubscribes, and it also runs on disable.
  */
 using UnityEngine;
 using DG.Tweening;
@@ -48,6 +48,7 @@ namespace PlayWithFriend
                 item.RemoveThisPlayer();
             }
             this.GetComponent<PanelScript>().SetActive(false);
+            MultiplayerManager.Instance.OnLobbyDataRecive -= OnLobbyDataRecive;
         }
 
 
