@@ -123,8 +123,7 @@ public class LeaderboardManager : MonoBehaviour
     private string fixTimeFormat(int unixTime)
     {
         string finalTime = "";
-        int time = unixTime;
-        time = time / 60;
+        int time = unixTime / 60;
         int hours = time / 60;
         time = time % 60;
         int days = hours / 24;

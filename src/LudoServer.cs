@@ -405,7 +405,7 @@ public class LudoServer
         }
 
         eventName += $"robotCount{robotCount}";
-        GameAnalyticsSDK.GameAnalytics.NewDesignEvent(eventName, (float)data.winnerIndex);
+        GameAnalyticsSDK.GameAnalytics.NewDesignEvent(eventName, data.winnerIndex);
         if (data.winnerIndex >= 0)
         {
             GameAnalyticsSDK.GameAnalytics.NewDesignEvent("full" + eventName, Time.time - startTime);

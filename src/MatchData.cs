@@ -76,7 +76,7 @@ public class MatchData
     }
     public bool Equals(MatchData other)
     {
-        if (other == (MatchData)null)
+        if (other == null)
         {
             return false;
         }

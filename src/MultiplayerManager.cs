@@ -248,13 +248,10 @@ public class MultiplayerManager : MonoBehaviour
 
             var avalableMatchs = result.data;
             match = await NakamaManager.Instance.Socket.JoinMatchAsync(avalableMatchs.matchIds[0]);
-            {
-                print(avalableMatchs.matchIds.Length);
-                print(avalableMatchs.matchIds[0]);
-                state = State.lookingForGame;
-               
-                print(match.Label);
-            }
+            print(avalableMatchs.matchIds.Length);
+            print(avalableMatchs.matchIds[0]);
+            state = State.lookingForGame;
+            print(match.Label);
         }
         catch (Exception e)
         {

@@ -36,13 +36,11 @@ public class Shop_Dice : MonoBehaviour
 
     public void init()
     {
-        int i = 0;
         foreach (var item in MultiplayerManager.Instance.skins.dices)
         {
             var content = Instantiate(Content , contentPlaceHolder);
             content.init(item.id , item.content , item.price , item.name);
             Contents.Add(content);
-            i++;
         }
 
         CurrentEpuiped = Contents.Find((p) => p.id == MultiplayerManager.Instance.playerData.active_DiceId);
