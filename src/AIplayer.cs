@@ -57,7 +57,7 @@ public class AIplayer : MonoBehaviour
     {
         int score = 0;
         int correntPose = data.match_players[playerIndex].pieces[selectedIndex];
-        int home = playerIndex * 10;
+        int home = playerIndex * LudoServer.RoadLength;
 
         int getLocalPos()
         {

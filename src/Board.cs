@@ -227,8 +227,8 @@ public class Board : MonoBehaviour
                         else if(newPos > 40)
                         {
                             // Road index where this seat turns into its lane: 40 for seat 0,
-                            // otherwise the seat times 10.
-                            int lastIndex = i == 0 ? 40 : (i) * 10;
+                            // otherwise the seat's home square.
+                            int lastIndex = i == 0 ? 40 : i * LudoServer.RoadLength;
                             // For a piece still on the road this is the road steps to the turn-in
                             // plus the lane steps; e.g. seat 1 moving from 8 to 42 gives
                             // 10+42-8-40 = 4, which is animated, while more than six teleports.

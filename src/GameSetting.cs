@@ -3,6 +3,6 @@ public class GameSetting : MonoBehaviour
 {
    private void Start()
    {
-      AudioListener.volume = PlayerPrefs.GetInt("SoundSetting", 1);
+      AudioListener.volume = PlayerPrefs.GetInt(Setting.sound_Key, 1);
    }
 }
