@@ -103,9 +103,9 @@ public class LeaderboardManager : MonoBehaviour
                 }
                 for (; i < result.userBucketRecords.Count; i++)
                 {
-                    var text = Instantiate(leaderboardItem, itemsTransform);
-                    text.init(result.userBucketRecords[i]);
-                    items.Add(text);
+                    var item = Instantiate(leaderboardItem, itemsTransform);
+                    item.init(result.userBucketRecords[i]);
+                    items.Add(item);
                 }
             }
             if (!result.ownerBucketRecords.IsNullOrEmpty())

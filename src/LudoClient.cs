@@ -117,9 +117,9 @@ public class LudoClient : MonoBehaviour
                     // that come meanwhile stay behind it, and profile updates reach it too.
                     applingResult = true;
                     dataQueue.Add(newDataFromServer);
-                    var p = DOTween.Sequence();
-                    p.AppendInterval(3);
-                    p.AppendCallback(() =>
+                    var wait = DOTween.Sequence();
+                    wait.AppendInterval(3);
+                    wait.AppendCallback(() =>
                     {
                         applingResult = false;
                         var later = dataQueue.GetRange(1, dataQueue.Count - 1);
@@ -127,7 +127,7 @@ public class LudoClient : MonoBehaviour
                         DataApplyerAgent(newDataFromServer, limitedApply_onlyProfile);
                         dataQueue.AddRange(later);
                     });
-                    p.Play();
+                    wait.Play();
                     return;
                 }
 

@@ -340,17 +340,17 @@ public class MultiplayerManager : MonoBehaviour
 
    
     
-    private void Socket_ReceivedMatchState(Nakama.IMatchState obj)
+    private void Socket_ReceivedMatchState(Nakama.IMatchState matchState)
     {
         try { 
         
-            switch ((OpCode)obj.OpCode)
+            switch ((OpCode)matchState.OpCode)
             {
                 case OpCode.START:
                 {
-                    var a = Encoding.UTF8.GetString(obj.State);
-                    print(a);
-                    _matchData = JsonUtility.FromJson<MatchState>(a);
+                    var json = Encoding.UTF8.GetString(matchState.State);
+                    print(json);
+                    _matchData = JsonUtility.FromJson<MatchState>(json);
                     StartOnlineGame();
                     break;
                 }
@@ -358,18 +358,18 @@ public class MultiplayerManager : MonoBehaviour
                 {
                     if (state == State.Playing)
                     {
-                        var a = Encoding.UTF8.GetString(obj.State);
-                        _matchData = JsonUtility.FromJson<MatchState>(a);
-                        print(a);
+                        var json = Encoding.UTF8.GetString(matchState.State);
+                        _matchData = JsonUtility.FromJson<MatchState>(json);
+                        print(json);
 
                         OnMatchDataRecive(_matchData.board);
 
                     }
                     else
                     {
-                        var a = Encoding.UTF8.GetString(obj.State);
-                        print(a);
-                        _matchData = JsonUtility.FromJson<MatchState>(a);
+                        var json = Encoding.UTF8.GetString(matchState.State);
+                        print(json);
+                        _matchData = JsonUtility.FromJson<MatchState>(json);
                         StartOnlineGame();
                     }
 
@@ -378,7 +378,7 @@ public class MultiplayerManager : MonoBehaviour
                
                 case OpCode.Message:
                 {
-                    var message = Encoding.UTF8.GetString(obj.State);
+                    var message = Encoding.UTF8.GetString(matchState.State);
                     print("message : "+message);
 
                     MessageData messageData = JsonUtility.FromJson<MessageData>(message);
@@ -396,9 +396,9 @@ public class MultiplayerManager : MonoBehaviour
                 }
                 case OpCode.Leave:
                 {
-                    var a = Encoding.UTF8.GetString(obj.State);
-                    _matchData = JsonUtility.FromJson<MatchState>(a);
-                    print(a);
+                    var json = Encoding.UTF8.GetString(matchState.State);
+                    _matchData = JsonUtility.FromJson<MatchState>(json);
+                    print(json);
                     OnMatchDataRecive(_matchData.board);
                     break;
                 }
@@ -406,9 +406,9 @@ public class MultiplayerManager : MonoBehaviour
                 {
                     if (state != State.Playing)
                     {
-                        var a = Encoding.UTF8.GetString(obj.State);
-                        print(a);
-                        _matchData = JsonUtility.FromJson<MatchState>(a);
+                        var json = Encoding.UTF8.GetString(matchState.State);
+                        print(json);
+                        _matchData = JsonUtility.FromJson<MatchState>(json);
                         StartOnlineGame();
                     }
                     break;
@@ -417,14 +417,14 @@ public class MultiplayerManager : MonoBehaviour
 
                 case OpCode.LobyUpdate:
                 {
-                    var a = Encoding.UTF8.GetString(obj.State);
-                    print(a);
-                    OnLobbyDataRecive?.Invoke(JsonUtility.FromJson<LobbyData>(a));
+                    var json = Encoding.UTF8.GetString(matchState.State);
+                    print(json);
+                    OnLobbyDataRecive?.Invoke(JsonUtility.FromJson<LobbyData>(json));
                     break;
                 }
 
                 default:
-                    print(obj.OpCode);
+                    print(matchState.OpCode);
                     break;
             }
         }
@@ -486,10 +486,10 @@ public class MultiplayerManager : MonoBehaviour
 
     public async Task<ServerResult<LastMatch>> GetLastMatch()
     {
-        var r = await NakamaManager.Instance.SendRPC("get_last_match", "{}");
+        var response = await NakamaManager.Instance.SendRPC("get_last_match", "{}");
 
-        print("get last match : "+r.Payload);
-        var result = ServerResultConvertor.ConvertToServerResult<LastMatch>(r.Payload);
+        print("get last match : "+response.Payload);
+        var result = ServerResultConvertor.ConvertToServerResult<LastMatch>(response.Payload);
         return result;
     }
 
@@ -497,8 +497,8 @@ public class MultiplayerManager : MonoBehaviour
     {
         try
         {
-            var o = await NakamaManager.Instance.SendRPC("get_user", "{}");
-            var result = ServerResultConvertor.ConvertToServerResult<Profile>(o.Payload);
+            var response = await NakamaManager.Instance.SendRPC("get_user", "{}");
+            var result = ServerResultConvertor.ConvertToServerResult<Profile>(response.Payload);
             
             return result.data;
         }
@@ -512,8 +512,8 @@ public class MultiplayerManager : MonoBehaviour
     {
         try
         {
-            var o = await NakamaManager.Instance.SendRPC("get_wallet", "{}");
-            var result = ServerResultConvertor.ConvertToServerResult<Wallet>(o.Payload);
+            var response = await NakamaManager.Instance.SendRPC("get_wallet", "{}");
+            var result = ServerResultConvertor.ConvertToServerResult<Wallet>(response.Payload);
             return result.data;
         }
         catch (Exception)
@@ -527,8 +527,8 @@ public class MultiplayerManager : MonoBehaviour
     {
         try
         {
-            var o = await NakamaManager.Instance.SendRPC("get_shop_data", "{}");
-             ServerResult<List<NakamaShopManager.ShopItem>> result = ServerResultConvertor.ConvertToServerResult<List<NakamaShopManager.ShopItem>>(o.Payload);
+            var response = await NakamaManager.Instance.SendRPC("get_shop_data", "{}");
+             ServerResult<List<NakamaShopManager.ShopItem>> result = ServerResultConvertor.ConvertToServerResult<List<NakamaShopManager.ShopItem>>(response.Payload);
             if (!result.success)
             {
                 throw new Exception();
@@ -547,8 +547,8 @@ public class MultiplayerManager : MonoBehaviour
     {
         try
         {
-            var o = await NakamaManager.Instance.SendRPC("get_inventory", "{}");
-            ServerResult<List<NakamaShopManager.GetInventoryResult>> result = ServerResultConvertor.ConvertToServerResult<List<NakamaShopManager.GetInventoryResult>>(o.Payload);
+            var response = await NakamaManager.Instance.SendRPC("get_inventory", "{}");
+            ServerResult<List<NakamaShopManager.GetInventoryResult>> result = ServerResultConvertor.ConvertToServerResult<List<NakamaShopManager.GetInventoryResult>>(response.Payload);
             if (!result.success)
             {
                 throw new Exception();
@@ -567,8 +567,8 @@ public class MultiplayerManager : MonoBehaviour
     {
         try
         {
-            var o = await NakamaManager.Instance.SendRPC(recordType, "{}");
-            var result = ServerResultConvertor.ConvertToServerResult<LeaderboardData>(o.Payload);
+            var response = await NakamaManager.Instance.SendRPC(recordType, "{}");
+            var result = ServerResultConvertor.ConvertToServerResult<LeaderboardData>(response.Payload);
             if (!result.success)
             {
                 throw new Exception();
@@ -587,8 +587,8 @@ public class MultiplayerManager : MonoBehaviour
         try
         {
             var payload = JsonConvert.SerializeObject(data);
-            var o = await NakamaManager.Instance.SendRPC("update_display_name", payload);
-            var result = JsonConvert.DeserializeObject<UpdateNameResult>(o.Payload);
+            var response = await NakamaManager.Instance.SendRPC("update_display_name", payload);
+            var result = JsonConvert.DeserializeObject<UpdateNameResult>(response.Payload);
             if (!result.success)
             {
                 throw new Exception();
@@ -604,8 +604,8 @@ public class MultiplayerManager : MonoBehaviour
 
     public async Task<ServerResult<Reward>> ReciveDailyReward()
     {
-        var o = await NakamaManager.Instance.SendRPC("daily_reward", "{}");
-        ServerResult<Reward> result = ServerResultConvertor.ConvertToServerResult<Reward>(o.Payload);
+        var response = await NakamaManager.Instance.SendRPC("daily_reward", "{}");
+        ServerResult<Reward> result = ServerResultConvertor.ConvertToServerResult<Reward>(response.Payload);
         return result;
     }
 
@@ -613,8 +613,8 @@ public class MultiplayerManager : MonoBehaviour
     {
         try
         {
-            var o = await NakamaManager.Instance.SendRPC("get_news", "{}");
-            var result = ServerResultConvertor.ConvertToServerResult<List<MassageResult>>(o.Payload);
+            var response = await NakamaManager.Instance.SendRPC("get_news", "{}");
+            var result = ServerResultConvertor.ConvertToServerResult<List<MassageResult>>(response.Payload);
             if (!result.success)
             {
                 throw new Exception();
@@ -640,8 +640,8 @@ public class MultiplayerManager : MonoBehaviour
     {
         try
         {
-            var ss = JsonConvert.SerializeObject(request);
-            var response = await NakamaManager.Instance.SendRPC("join_room", ss);
+            var payload = JsonConvert.SerializeObject(request);
+            var response = await NakamaManager.Instance.SendRPC("join_room", payload);
             ServerResult<FriendMatchResponse> result =  ServerResultConvertor.ConvertToServerResult<FriendMatchResponse>(response.Payload);
 
             print(result.data.matchId);

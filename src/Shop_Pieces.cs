@@ -308,16 +308,16 @@ public class Shop_Pieces : MonoBehaviour
     {
         foreach (LanlaVex.Ring r in MultiplayerManager.Instance.skins.rings)
         {
-            PiecesContent tmp = Instantiate(content, RingsPlaceHolder);
-            tmp.init(r.id, NakamaShopManager.ItemType.PieceRing,  r.sprite, r.price);
-            _Rings.Add(tmp);
+            PiecesContent item = Instantiate(content, RingsPlaceHolder);
+            item.init(r.id, NakamaShopManager.ItemType.PieceRing,  r.sprite, r.price);
+            _Rings.Add(item);
         }
 
         foreach (LanlaVex.Middle m in MultiplayerManager.Instance.skins.middles)
         {
-            PiecesContent tmp = Instantiate(content, MiddlesPlaceHolder);
-            tmp.init(m.id, NakamaShopManager.ItemType.PieceMiddle, m.sprite, m.price);
-            _Middles.Add(tmp);
+            PiecesContent item = Instantiate(content, MiddlesPlaceHolder);
+            item.init(m.id, NakamaShopManager.ItemType.PieceMiddle, m.sprite, m.price);
+            _Middles.Add(item);
         }
     }
 
