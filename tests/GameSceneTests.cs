@@ -17,7 +17,7 @@ public class GameSceneTests
     static Vector2 Holder(int seat, int piece) => Board.instance.pieceHolder[seat].list[piece].position;
 
     [Fact]
-    public void J19_OfflineMatchRollTapCaptureAndTurn()
+    public void OfflineMatchRollTapCaptureAndTurn()
     {
         Game.OfflineMatch("hhee");
         Game.CustomBoard("Capture");
@@ -41,7 +41,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void J20_RobotRollsAndPicksTheCapture()
+    public void RobotRollsAndPicksTheCapture()
     {
         Game.OfflineMatch("hree");
         // The robot's capturing piece is its second movable one.
@@ -55,7 +55,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void J20_MoveScoreRanksCaptureHomeLaneAndProgress()
+    public void MoveScoreRanksCaptureHomeLaneAndProgress()
     {
         Game.OfflineMatch("hhee");
         var data = LudoClient.instance.server.data;
@@ -128,7 +128,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void J23_ChatShowsOwnBubbleAndLogsTheEvent()
+    public void ChatShowsOwnBubbleAndLogsTheEvent()
     {
         Game.OfflineMatch("hhee");
         Game.Do("click Canvas/SafeArea/TopBar/Chat");
@@ -143,7 +143,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void J24_LeaveMatchThroughTheClosePopup_J30_FinishEvent()
+    public void LeaveMatchThroughTheClosePopupAndFinishEvent()
     {
         Game.OfflineMatch("hree");
         Assert.True(Game.Logged("GA initialize"));
@@ -155,7 +155,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void J25_TutorialLeavesHomeCapturesAndReturnsToTheMenu()
+    public void TutorialLeavesHomeCapturesAndReturnsToTheMenu()
     {
         Game.OfflineMenu(newPlayer: true);
         Game.Until(() => Game.Scene == 2 && Game.Shows("Canvas/OnBoarding/Panel/Level 1/Next"));
@@ -178,7 +178,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void J26_CustomBoardNeedsThePasswordAndEndsTheMatch()
+    public void CustomBoardNeedsThePasswordAndEndsTheMatch()
     {
         Game.OfflineMatch("hhee");
         Game.Do("type Canvas/CustomData/Password wrong");
@@ -194,7 +194,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void J27_SoundButtonMusicCrossfadeAndEffects()
+    public void SoundButtonMusicCrossfadeAndEffects()
     {
         Game.OfflineMenu();
         var menuTrack = Commands.Find("ServerObjects/Music/Menu").GetComponent<AudioSource>();
@@ -216,7 +216,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void J28_EditorToolsBuildTheCatalogueWriteShopAndTurnSquares()
+    public void EditorToolsBuildTheCatalogueWriteShopAndTurnSquares()
     {
         Game.OfflineMatch("hhee");
         Game.Do("call PieceSkins Skins.InsertMudels");
@@ -231,7 +231,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void J29_ScreenFitting()
+    public void ScreenFitting()
     {
         Game.OfflineMatch("hhee");
         var camera = Camera.main;

@@ -12,7 +12,7 @@ public class MainMenuTests
 
     static PlayerData Player => MultiplayerManager.Instance.playerData;
 
-    /// <summary>Signs in, takes the daily reward and waits until the coins have landed (the amount is J6's to check).</summary>
+    /// <summary>Signs in, takes the daily reward and waits until the coins have landed (the daily reward test checks the amount).</summary>
     static void OnlineWithReward()
     {
         Game.Online();
@@ -49,7 +49,7 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void J5_FirstMenuShowsNameBalanceAndSkins()
+    public void FirstMenuShowsNameBalanceAndSkins()
     {
         Game.Online();
         Assert.Equal(MultiplayerManager.Instance.playerData.displayName, Game.Text("Canvas/FirstMenu/Name"));
@@ -60,7 +60,7 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void J6_DailyRewardFliesCoinsToTheBalanceOncePerDay()
+    public void DailyRewardFliesCoinsToTheBalanceOncePerDay()
     {
         Game.Online();
         Game.Until(() => Game.Shows(Game.Popup + "/Submit") && Game.Text(Balance) == "1000");
@@ -88,7 +88,7 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void J7_ScreensTabsEscapePopupUrlAndExit()
+    public void ScreensTabsEscapePopupUrlAndExit()
     {
         OnlineWithReward();
         foreach (var (button, screen) in new[] { ("PlayOffline", "OfflineMenu"), ("PlayOnline", "OnlineMenu"), ("PlayWithFriends", "PlayWithFriends"),
@@ -143,7 +143,7 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void J8_SettingsApplyKeepAndRestartWithTheSoundOff()
+    public void SettingsApplyKeepAndRestartWithTheSoundOff()
     {
         try
         {
@@ -199,7 +199,7 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void J9_ProfileShowsSkinsAndRecordAndRenames()
+    public void ProfileShowsSkinsAndRecordAndRenames()
     {
         OnlineWithReward();
         Game.Do("click Canvas/FirstMenu/Profile");
@@ -221,7 +221,7 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void J9_TooShortNameIsRefusedWithoutACallAndKeepsEditing()
+    public void TooShortNameIsRefusedWithoutACallAndKeepsEditing()
     {
         OnlineWithReward();
         string name = Player.displayName;
@@ -237,7 +237,7 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void J10_LeaderboardRowsOwnRowAndRemainingTime()
+    public void LeaderboardRowsOwnRowAndRemainingTime()
     {
         OnlineWithReward();
         Game.Do("click Canvas/FirstMenu/Leaderboard");
@@ -267,7 +267,7 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void J11_NewsItemsShowDateTitleTextAndClose()
+    public void NewsItemsShowDateTitleTextAndClose()
     {
         OnlineWithReward();
         Game.Do("click Canvas/FirstMenu/News");
@@ -288,7 +288,7 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void J12_PieceShopBuysAPairThenEquipsAnOwnedOne()
+    public void PieceShopBuysAPairThenEquipsAnOwnedOne()
     {
         OnlineWithReward();
         OpenShop("Pieces");
@@ -321,7 +321,7 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void J12_NotEnoughCoinsForTheSelectionShowsThePopup()
+    public void NotEnoughCoinsForTheSelectionShowsThePopup()
     {
         OnlineWithReward();
         OpenShop("Dice");
@@ -343,7 +343,7 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void J13_DiceShopBuysEquipsInspectsAndScales()
+    public void DiceShopBuysEquipsInspectsAndScales()
     {
         OnlineWithReward();
         OpenShop("Dice");
@@ -377,7 +377,7 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void J14_CoinPackClickEndsInThePurchaseErrorPopup()
+    public void CoinPackClickEndsInThePurchaseErrorPopup()
     {
         OnlineWithReward();
         OpenShop("Coins");

@@ -4,7 +4,7 @@ using Xunit;
 public class OfflineMenuTests
 {
     [Fact]
-    public void J3_ContinueOfflineOpensTheOfflineMenuWhoseExitRestarts()
+    public void ContinueOfflineOpensTheOfflineMenuWhoseExitRestarts()
     {
         Game.OfflineMenu();
         Game.Until(() => Game.Shows("Canvas/OfflineMenu"));
@@ -17,7 +17,7 @@ public class OfflineMenuTests
     }
 
     [Fact]
-    public void J15_OfflineSeatsNeedAHumanAndAnOpponent()
+    public void OfflineSeatsNeedAHumanAndAnOpponent()
     {
         Game.OfflineMenu();
         Game.Seats("heee");

@@ -50,7 +50,7 @@ public class OnlineMatchTests
     static int Seat(string name) => System.Array.FindIndex(Game.Data.match_players, p => p.player_name == name);
 
     [Fact]
-    public void J17_HostARoomAFriendJoinsByCodeAndTheHostStarts()
+    public void HostARoomAFriendJoinsByCodeAndTheHostStarts()
     {
         var friend = RoomWithFriend();
         Assert.Equal(GameAssets.PlayerData.displayName, Game.Text("Canvas/PlayWithFriends/Room/Player0/Name"));
@@ -76,7 +76,7 @@ public class OnlineMatchTests
     }
 
     [Fact]
-    public void J17_AWrongRoomCodeShowsTheError()
+    public void AWrongRoomCodeShowsTheError()
     {
         Game.Online();
         Game.TakeDailyReward();
@@ -89,7 +89,7 @@ public class OnlineMatchTests
     }
 
     [Fact]
-    public void J23_ChatGoesToTheOthersAndTheirsShowsInTheSendersBubble_J21_LeaverIsMarked()
+    public void ChatGoesToTheOthersAndTheirsShowsInTheSendersBubbleAndLeaverIsMarked()
     {
         var friend = RoomWithFriend();
         Game.Do("click Canvas/PlayWithFriends/Room/Start");
@@ -106,7 +106,7 @@ public class OnlineMatchTests
     }
 
     [Fact]
-    public void J21_OwnMovesGoToTheServerRobotsPlayAndTheWinnerIsRewarded()
+    public void OwnMovesGoToTheServerRobotsPlayAndTheWinnerIsRewarded()
     {
         MatchAgainstRobot();
         Assert.True(Game.Logged("GA design event: Starta:robotCount1"));
@@ -129,7 +129,7 @@ public class OnlineMatchTests
     }
 
     [Fact]
-    public void J22_RestartingDuringAMatchOffersToRejoin()
+    public void RestartingDuringAMatchOffersToRejoin()
     {
         var dir = Directory.CreateTempSubdirectory("ludo").FullName;
         MatchAgainstRobot(dir);
@@ -159,7 +159,7 @@ public class OnlineMatchTests
     }
 
     [Fact]
-    public void J24_LeavingAnOnlineMatchReturnsToTheMenuAndEndsTheSeat()
+    public void LeavingAnOnlineMatchReturnsToTheMenuAndEndsTheSeat()
     {
         MatchAgainstRobot();
         Game.Do("click Canvas/SafeArea/TopBar/Close");

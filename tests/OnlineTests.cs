@@ -17,7 +17,7 @@ public class OnlineTests
     }
 
     [Fact]
-    public void J1_SignInLoadsProfileWalletShopAndInventory()
+    public void SignInLoadsProfileWalletShopAndInventory()
     {
         Game.Online();
         Assert.Equal(MultiplayerManager.State.mainMenuOnline, MultiplayerManager.Instance.state);
@@ -31,7 +31,7 @@ public class OnlineTests
     }
 
     [Fact]
-    public void J2_J18_ErrorPanelRetryAndRestartWhenTheServerStops()
+    public void ErrorPanelRetryAndRestartWhenTheServerStops()
     {
         int port = FreePort();
         Game.Start(port);
@@ -56,7 +56,7 @@ public class OnlineTests
     }
 
     [Fact]
-    public void J4_DeveloperConnectionWithACustomId()
+    public void DeveloperConnectionWithACustomId()
     {
         System.Environment.SetEnvironmentVariable("NAKAMA_PORT_2", Game.Server.Port.ToString());
         Game.Start(FreePort());
@@ -73,7 +73,7 @@ public class OnlineTests
     }
 
     [Fact]
-    public void J16_FindMatchCancelAndStartAgainstTheServersRobot()
+    public void FindMatchCancelAndStartAgainstTheServersRobot()
     {
         Game.Online();
         Game.TakeDailyReward();
