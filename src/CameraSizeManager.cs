@@ -18,10 +18,10 @@ public class CameraSizeManager : MonoBehaviour
 
         // Visible width in world units. For example, size 5 with aspect 0.3 gives 3, which is
         // below 4, so the size becomes 4/3 * 5 ≈ 6.67 and the width becomes 4.
-        float unitsPerPixelWidth = (camera.orthographicSize * 2) * camera.aspect;
+        float visibleWidth = (camera.orthographicSize * 2) * camera.aspect;
 
-        if (unitsPerPixelWidth < targetWidth)
-            camera.orthographicSize = (targetWidth / unitsPerPixelWidth) * camera.orthographicSize;
+        if (visibleWidth < targetWidth)
+            camera.orthographicSize = (targetWidth / visibleWidth) * camera.orthographicSize;
 
     }
 }
