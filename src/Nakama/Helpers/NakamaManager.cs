@@ -51,6 +51,8 @@ namespace Nakama.Helpers
         {
             try
             {
+                // The reply lands on a later frame, as Unity's web requests do, after every Start has run.
+                await Task.Yield();
                 client = new Client(connectionData.Scheme, connectionData.Host, connectionData.Port, connectionData.ServerKey);
                 Session = await authenticate(client);
             }
